@@ -243,15 +243,17 @@ namespace OutlookFritzBoxAddIn
                 // Hidden rather than closed; the log window's Close button makes it visible again.
                 Visible = false;
 
+                var countryCode = ThisAddIn.SharedSettings.Get<string>("CountryCode");
+                var areaCode = ThisAddIn.SharedSettings.Get<string>("AreaCode");
                 if (_export)
                 {
                     // Run off the UI thread so the log window stays responsive; progress comes
                     // back through ProcessForm.LogMessage.
-                    Task.Run(() => ContactsConverter.Export(folderItem.Folder, xmlPath, opt));
+                    Task.Run(() => ContactsConverter.Export(folderItem.Folder, xmlPath, countryCode, areaCode, opt));
                 }
                 else
                 {
-                    Task.Run(() => ContactsConverter.Import(folderItem.Folder, xmlPath, opt));
+                    Task.Run(() => ContactsConverter.Import(folderItem.Folder, xmlPath, countryCode, areaCode, opt));
                 }
             }
         }

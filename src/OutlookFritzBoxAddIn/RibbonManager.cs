@@ -68,7 +68,7 @@ namespace OutlookFritzBoxAddIn
         /// </summary>
         private void ShowImExportForm(bool export)
         {
-            var frm = new ContactsImExportForm(export);
+            var frm = new PrivaLin.OutlookFritzBox.ContactsImExportForm(export);
             frm.Show();
             frm.Activate();
         }

@@ -393,7 +393,7 @@ namespace PrivaLin.OutlookFritzBox
 			ThisAddIn.SharedSettings.Set("AreaCode", areaCode);
 
 			// The log window is created before the overwrite question but only shown after it.
-			var logForm = LogForm.CreateSingleton(Text, this);
+			var logForm = ProcessForm.CreateSingleton(Text, this);
 
 			// For an existing target, "No" means keep the file and merge into it; Merge is never
 			// stored in the settings because it is added after saving.

@@ -1,3 +1,4 @@
+using OutlookFritzBoxAddIn;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -20,10 +20,9 @@ namespace PrivaLin.OutlookFritzBox
         public delegate void LogMessage(string message, LogMessageType type = LogMessageType.Normal, params string[] pars);
 
         /// <summary>
-        /// Rows with fewer columns are skipped, yet the reader later indexes up to column 40, so a
-        /// row of 9 to 40 columns throws and stops the whole import.
+        /// Rows with fewer columns are skipped; the reader indexes up to column 40.
         /// </summary>
-        private const int __columnsMinCount = 9;
+        private const int __columnsMinCount = 41;
 
         public string FullName;
         public string HomePhone;
@@ -59,10 +58,9 @@ namespace PrivaLin.OutlookFritzBox
             // Falls rawNumber leer oder Whitespace ist, leer zurückgeben
             if (string.IsNullOrWhiteSpace(rawNumber)) { return string.Empty; }
 
-            // Leading and trailing zeros are stripped, so "0049" becomes "49", but a code such as
-            // "30" would also lose its final zero and become "3".
-            countryCode = countryCode.Trim(new char[] { '0' });
-            areaCode = areaCode.Trim(new char[] { '0' });
+            // Leading zeros are stripped, so "0049" becomes "49" and "030" becomes "30".
+            countryCode = countryCode.TrimStart(new char[] { '0' });
+            areaCode = areaCode.TrimStart(new char[] { '0' });
 
             // Entferne alle Leer-, Bindestrich-, Plus-, Klammerzeichen, um die Rohstruktur zu erhalten
             string phoneNumber = rawNumber.Trim()
@@ -626,8 +624,7 @@ namespace PrivaLin.OutlookFritzBox
         }
 
         /// <summary>
-        /// Non-empty fields of b overwrite this contact; empty ones keep the old value. WorkFax is
-        /// never merged.
+        /// Non-empty fields of b overwrite this contact; empty ones keep the old value.
         /// </summary>
         public void MergeContacts(FritzBoxContact b)
         {
@@ -644,6 +641,11 @@ namespace PrivaLin.OutlookFritzBox
             if (!string.IsNullOrWhiteSpace(b.WorkPhone))
             {
                 WorkPhone = b.WorkPhone;
+            }
+
+            if (!string.IsNullOrWhiteSpace(b.WorkFax))
+            {
+                WorkFax = b.WorkFax;
             }
 
             if (!string.IsNullOrWhiteSpace(b.EmailAddress))

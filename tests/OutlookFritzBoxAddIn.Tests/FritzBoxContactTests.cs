@@ -39,7 +39,7 @@ namespace OutlookFritzBoxAddIn.Tests
       <category>0</category>
       <person><imageURL /></person>
       <telephony><number type=""mobile"">0171 222222</number></telephony>
-    </contact><contact><person/></contact><contact>
+    </contact><contact><telephony><number type=""home"">089 999999</number></telephony><person/></contact><contact>
       <person>
         <realName>Bernd</realName>
       </person>
@@ -58,7 +58,7 @@ namespace OutlookFritzBoxAddIn.Tests
             Assert.Equal(new[] { "Anna", "Bernd" }, contacts.Keys);
             Assert.Equal(("+49 89 111111", null), (contacts["Anna"].HomePhone, contacts["Anna"].MobilePhone));
             var bernd = contacts["Bernd"];
-            Assert.Equal(("+49 89 333333", "+49 89 444444", "bernd@example.org"), (bernd.WorkPhone, bernd.WorkFax, bernd.EmailAddress));
+            Assert.Equal((null, "+49 89 333333", "+49 89 444444", "bernd@example.org"), (bernd.HomePhone, bernd.WorkPhone, bernd.WorkFax, bernd.EmailAddress));
             Assert.Equal(new[] { "0001 <- Anna", "0002 <- Bernd" }, _log);
         }
 

@@ -21,7 +21,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public NameSpace GetNamespace(string type) => Session;
 
-        public object CreateItem(OlItemType itemType) => itemType == OlItemType.olMailItem ? new MailItem() : (object)new ContactItem();
+        public object CreateItem(OlItemType itemType) => Items.Create(itemType);
     }
 
     public class NameSpace
@@ -59,10 +59,12 @@ namespace Microsoft.Office.Interop.Outlook
 
         public object Add(object type)
         {
-            var item = (OlItemType)type == OlItemType.olMailItem ? new MailItem() : (object)new ContactItem();
+            var item = Create((OlItemType)type);
             lock (_items) { _items.Add(item); }
             return item;
         }
+
+        internal static object Create(OlItemType itemType) => itemType == OlItemType.olMailItem ? new MailItem() : (object)new ContactItem();
 
         public IEnumerator GetEnumerator()
         {

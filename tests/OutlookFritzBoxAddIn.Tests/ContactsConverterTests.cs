@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 
 using Xunit;
@@ -13,18 +14,25 @@ namespace OutlookFritzBoxAddIn.Tests
         private const string PhoneBook = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <phonebooks><phonebook><contact><category>0</category><person><realName>Dr. Hans Meier</realName></person><telephony nid=""2""><number type=""home"" prio=""1"" id=""0"">089 1234567</number><number type=""fax_work"" prio=""1"" id=""3"">089 7654321</number></telephony><services nid=""1""><email classifier=""private"" id=""0"">hans@meier.example</email></services></contact><contact><category>0</category><person><realName>Erika Muster</realName></person><telephony nid=""1""><number type=""mobile"" prio=""1"" id=""1"">0171 2345678</number></telephony><services /></contact></phonebook></phonebooks>";
 
+        /// <summary>
+        /// Starts the add-in, writes the phone book to a file and opens the log window.
+        /// </summary>
+        private static (Outlook.Folder Folder, string XmlPath, ListBox.ObjectCollection Log) Prepare()
+        {
+            var folder = AddIn.Start().Session.Stores[0].RootFolder.Folders[0];
+            var xmlPath = Path.GetTempFileName();
+            File.WriteAllText(xmlPath, PhoneBook);
+            return (folder, xmlPath, AddIn.OpenLog());
+        }
+
         [Fact]
         public void ExportWritesTheFolderAndMergesWithTheFile()
         {
-            var app = AddIn.Start();
-            var folder = app.Session.Stores[0].RootFolder.Folders[0];
+            var (folder, xmlPath, log) = Prepare();
             var hans = AddIn.AddContact(folder, "Dr. Hans Meier");
             hans.MobileTelephoneNumber = "0160 111222";
             hans.BusinessTelephoneNumber = "12-34";
             AddIn.AddContact(folder, "Otto Normal").BusinessTelephoneNumber = "(030) 98-76-54";
-            var xmlPath = Path.GetTempFileName();
-            File.WriteAllText(xmlPath, PhoneBook);
-            var log = AddIn.OpenLog();
 
             ContactsConverter.Export(folder, xmlPath, "49", "89", Options.Merge);
 
@@ -43,14 +51,10 @@ namespace OutlookFritzBoxAddIn.Tests
         [Fact]
         public void ImportAddsNewContactsAndUpdatesTheSameName()
         {
-            var app = AddIn.Start();
-            var folder = app.Session.Stores[0].RootFolder.Folders[0];
+            var (folder, xmlPath, log) = Prepare();
             var hans = AddIn.AddContact(folder, "Dr. Hans Meier");
             hans.HomeTelephoneNumber = "old";
             hans.MobileTelephoneNumber = "0160 111222";
-            var xmlPath = Path.GetTempFileName();
-            File.WriteAllText(xmlPath, PhoneBook);
-            var log = AddIn.OpenLog();
 
             ContactsConverter.Import(folder, xmlPath, "49", "89", Options.RecognizeTitle);
 

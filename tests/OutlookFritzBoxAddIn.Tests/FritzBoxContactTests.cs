@@ -73,11 +73,14 @@ namespace OutlookFritzBoxAddIn.Tests
                 Row((0, "Dr."), (1, "Hans"), (3, "Meier"), (20, "line one\nline two"), (37, "089 123456"), (45, "hans@meier.example")),
                 "\"Short\",\"Row\",\"\",\"Only\",\"\",\"\",\"\",\"\",\"\",\"\"",
                 Row((0, "Dr."), (1, "Hans"), (3, "Meier"), (30, "089 654321"), (40, "0171 555555")),
+                "Prof.,Anna,,Schmidt" + new string(',', 17) + "\"Note \"\"a, b\"\"\"" + new string(',', 20) + "0171 222222,,,,,anna@example.org",
             });
 
             var contacts = FritzBoxContact.LoadContactsFromCsvFile(csvPath, "49", "89", Log);
 
-            var hans = Assert.Single(contacts).Value;
+            Assert.Equal(new[] { "Dr. Hans Meier", "Prof. Anna Schmidt" }, contacts.Keys);
+            Assert.Equal(("+49 171 222222", "anna@example.org"), (contacts["Prof. Anna Schmidt"].MobilePhone, contacts["Prof. Anna Schmidt"].EmailAddress));
+            var hans = contacts["Dr. Hans Meier"];
             Assert.Equal("Dr. Hans Meier", hans.FullName);
             Assert.Equal(("+49 89 123456", "+49 171 555555", "+49 89 654321", "hans@meier.example"), (hans.HomePhone, hans.MobilePhone, hans.WorkFax, hans.EmailAddress));
             Assert.Equal(new[] { "TooFewColumnsReadMessage(41,4)" }, _log);

@@ -21,6 +21,10 @@ namespace OutlookFritzBoxAddIn.Tests
             Assert.Equal(AddIn.SettingsFile, next.FilePath);
             Assert.Equal(("49", "30", Options.ShowAllContactsFolder), (next.Get<string>("CountryCode"), next.Get<string>("AreaCode"), next.Get<Options>("Options")));
             Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => next.Get<string>("Unknown"));
+
+            File.WriteAllText(AddIn.SettingsFile, "null");
+            SharedSettings.Create().Set("CountryCode", "43");
+            Assert.Equal(("43", "89"), (SharedSettings.Create().Get<string>("CountryCode"), SharedSettings.Create().Get<string>("AreaCode")));
         }
 
         [Fact]

@@ -521,7 +521,7 @@ namespace PrivaLin.OutlookFritzBox
             List<string> columns = new List<string>(); // Liste der Spalteninhalte
 
             // 0 = outside quotes, 1 = inside a quoted field, 2 = quote just closed and waiting for
-            // the comma.
+            // the comma, or for a second quote that doubles it.
             int quoteStatus = 0;  // Status für den bisher erkannten Zustand in der Zeile
             int startPos = 0;     // Mögliche Startposition des Textes in der Zeile
             int startPos2 = 0;    // Position, ab der die zusammengesetzte Zeile weiter gesichtet wird
@@ -551,26 +551,38 @@ namespace PrivaLin.OutlookFritzBox
                         {
                             quoteStatus = 2;
                             int length = pos - startPos;
-                            string column = line.Substring(startPos, length).Trim();
+                            string column = line.Substring(startPos, length).Replace("\"\"", "\"").Trim();
                             columns.Add(column);
+                        }
+                        else
+                        {
+                            // A doubled quote: the field goes on and is added again when it closes.
+                            quoteStatus = 1;
+                            columns.RemoveAt(columns.Count - 1);
                         }
                         continue;
                     }
 
-                    // Only empty unquoted fields are recorded; unquoted non-empty text is skipped,
-                    // which shifts later column indexes.
+                    // An unquoted field is recorded up to the comma; a comma inside quotes is text.
                     if (line[pos] == ',')
                     {
                         if (quoteStatus == 0)
                         {
-                            columns.Add("");
+                            columns.Add(line.Substring(startPos, pos - startPos).Trim());
+                            startPos = pos + 1;
                         }
                         else if (quoteStatus == 2)
                         {
                             quoteStatus = 0;
+                            startPos = pos + 1;
                         }
                         continue;
                     }
+                }
+                // The last field of the record, when it is not quoted.
+                if (quoteStatus == 0)
+                {
+                    columns.Add(line.Substring(startPos).Trim());
                 }
                 // An odd quote count means the field goes on in the next line; the scan then
                 // resumes at the join point so earlier quotes are not counted twice.

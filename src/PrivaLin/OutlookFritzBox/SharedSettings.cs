@@ -89,9 +89,11 @@ namespace PrivaLin.OutlookFritzBox
 
         public void Set<T>(string key, T value)
         {
-            // Throws for keys not yet in _settings, even if they have a default, so new keys
-            // cannot be set when an older file lacks them.
-            object currentValue = _settings[key];
+            // A key that an older file lacks starts from its default.
+            if (!_settings.TryGetValue(key, out object currentValue))
+            {
+                currentValue = _defaultSettings[key];
+            }
             if (currentValue is JsonElement jsonElement) // JsonElement zurück in den richtigen Typ konvertieren
             {
                 currentValue = JsonSerializer.Deserialize<T>(jsonElement);

@@ -169,7 +169,9 @@ namespace OutlookFritzBoxAddIn
         /// </summary>
         private void LoadFolderList(bool allFolders)
         {
-            // get a list of all available contact folders to display in combobox
+            // get a list of all available contact folders to display in combobox; a folder the user
+            // chose is selected again when it is still listed, else the default folder
+            var chosenEntryID = (_folderComboBox.SelectedItem as OutlookFolderItem)?.Folder.EntryID;
             _folderComboBox.Items.Clear();
             var accountSession = ThisAddIn.App.GetNamespace("MAPI");
             var defaultFolder = ThisAddIn.App.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderContacts);
@@ -190,9 +192,9 @@ namespace OutlookFritzBoxAddIn
                             index++;
                             // Compared by EntryID because separate COM wrappers for the same
                             // folder are not reference-equal.
-                            if (subFolder.EntryID == defaultFolder.EntryID)
+                            if (subFolder.EntryID == chosenEntryID || (subFolder.EntryID == defaultFolder.EntryID && preselectIndex < 0))
                             {
-                                // pre-select the default contact folder in combobox later on
+                                // pre-select the chosen or the default contact folder in combobox later on
                                 preselectIndex = index;
                             }
 
@@ -227,7 +229,7 @@ namespace OutlookFritzBoxAddIn
                 if (File.Exists(xmlPath) && _export)
                 {
                     // ask user what to do (yes = overwrite file, no = merge contacts, cancel = abort)
-                    var dlg = new CustomDialog(Text, ThisAddIn.GetString("OverwriteFilePrompt"), ThisAddIn.GetString("OverwriteFileYes"), ThisAddIn.GetString("OverwriteFileNo"), ThisAddIn.GetString("OverwriteFileCancel"));
+                    using var dlg = new CustomDialog(Text, ThisAddIn.GetString("OverwriteFilePrompt"), ThisAddIn.GetString("OverwriteFileYes"), ThisAddIn.GetString("OverwriteFileNo"), ThisAddIn.GetString("OverwriteFileCancel"));
                     // Yes falls through with no Merge flag, meaning overwrite.
                     switch (dlg.ShowDialog())
                     {

@@ -279,14 +279,15 @@ namespace PrivaLin.OutlookFritzBox
 		}
 
 		/// <summary>
-		/// Only direct children of each store root are listed, not nested folders. The default
-		/// contacts folder is preselected when it appears; otherwise nothing is selected and the
-		/// start button refuses to run.
+		/// Only direct children of each store root are listed, not nested folders. The folder chosen
+		/// before, else the default contacts folder, is preselected when it appears; otherwise
+		/// nothing is selected and the start button refuses to run.
 		/// </summary>
 		void LoadFolderList(Boolean allFolders)
 		{
-			// Clearing also drops the current selection, so a choice the user made is reset to the
-			// default folder on every drop-down.
+			// Clearing also drops the current selection; a folder the user chose is selected again
+			// when it is still listed, else the default folder.
+			var chosenEntryID = (_folderComboBox.SelectedItem as OutlookFolderItem)?.Folder.EntryID;
 			_folderComboBox.Items.Clear();
 			var ns = ThisAddIn.App.GetNamespace("MAPI");
 			var contacts = ThisAddIn.App.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts);
@@ -303,7 +304,7 @@ namespace PrivaLin.OutlookFritzBox
 						// index follows Items positions exactly because it is increased once per
 						// added item, right before the Add.
 						index++;
-						if (folder.EntryID == contacts.EntryID)
+						if (folder.EntryID == chosenEntryID || (folder.EntryID == contacts.EntryID && selectedIndex < 0))
 						{
 							selectedIndex = index;
 						}
@@ -399,7 +400,8 @@ namespace PrivaLin.OutlookFritzBox
 			// stored in the settings because it is added after saving.
 			if (File.Exists(xmlPath) && _export)
 			{
-				var dialogResult = new CustomDialog(Text, SharedStrings.Get("OverwriteFilePrompt"), SharedStrings.Get("OverwriteFileYes"), SharedStrings.Get("OverwriteFileNo"), SharedStrings.Get("OverwriteFileCancel")).ShowDialog();
+				using var customDialog = new CustomDialog(Text, SharedStrings.Get("OverwriteFilePrompt"), SharedStrings.Get("OverwriteFileYes"), SharedStrings.Get("OverwriteFileNo"), SharedStrings.Get("OverwriteFileCancel"));
+				var dialogResult = customDialog.ShowDialog();
 				if (dialogResult == DialogResult.Cancel)
 				{
 					return;

@@ -50,7 +50,7 @@ namespace OutlookFritzBoxAddIn.Tests
         {
             var bin = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             var opened = Path.Combine(bin, "opened");
-            File.WriteAllText(Path.Combine(bin, "xdg-open"), $"#!/bin/sh\necho \"$@\" > {opened}\n");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), $"#!/bin/sh\necho \"$@\" > {opened}.part && mv {opened}.part {opened}\n");
             Process.Start("chmod", $"+x {bin}/xdg-open").WaitForExit();
             var path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);

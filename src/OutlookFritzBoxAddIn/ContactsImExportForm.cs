@@ -129,7 +129,7 @@ namespace OutlookFritzBoxAddIn
             _startImExportButton = new Button { Left = 20, Top = 190, Width = 365, Text = export ? ThisAddIn.GetString("StartExportButton") : ThisAddIn.GetString("StartImportButton") };
             _startImExportButton.Click += StartImExportButton_Click;
 
-            Load += ContactsExportForm_Load;
+            Load += ContactsImExportForm_Load;
 
             Controls.Add(_folderLabel);
             Controls.Add(_folderComboBox);
@@ -149,7 +149,7 @@ namespace OutlookFritzBoxAddIn
         /// The first fill always lists only address-book folders, regardless of the checkbox, so
         /// the default folder can be preselected at once.
         /// </summary>
-        private void ContactsExportForm_Load(object sender, EventArgs e)
+        private void ContactsImExportForm_Load(object sender, EventArgs e)
         {
             LoadFolderList(false);
         }

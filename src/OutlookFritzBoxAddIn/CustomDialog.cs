@@ -20,7 +20,7 @@ namespace OutlookFritzBoxAddIn
 
         #region Constructor
 
-        public CustomDialog(string title, string message, string yesButtonText, string noButtonText, string canelButtonText)
+        public CustomDialog(string title, string message, string yesButtonText, string noButtonText, string cancelButtonText)
         {
             FormBorderStyle = FormBorderStyle.FixedDialog;
             Icon = Images.FritzBoxLogo;
@@ -55,7 +55,7 @@ namespace OutlookFritzBoxAddIn
             Controls.Add(_noButton);
             _noButton.Click += (s, e) => { Close(); };
             
-            _cancelButton = new Button { Left = 259, Top = 55, Width = 110, Height = 20, Text = canelButtonText, DialogResult = DialogResult.Cancel };
+            _cancelButton = new Button { Left = 259, Top = 55, Width = 110, Height = 20, Text = cancelButtonText, DialogResult = DialogResult.Cancel };
             Controls.Add(_cancelButton);
             _cancelButton.Click += (s, e) => { Close(); };
 

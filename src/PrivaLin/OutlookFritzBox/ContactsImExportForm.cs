@@ -214,7 +214,7 @@ namespace PrivaLin.OutlookFritzBox
 				ThisAddIn.ShowHelp(export ? "ExportForm" : "ImportForm");
 			};
 
-			Load += ContactsExportForm_Load;
+			Load += ContactsImExportForm_Load;
 		}
 
 		void BrowseButton_Click(Object sender, EventArgs e)
@@ -253,7 +253,7 @@ namespace PrivaLin.OutlookFritzBox
 		/// Saved settings are applied after the constructor defaults, so a stored XmlPath replaces
 		/// the Downloads default and stored options replace the checked title box.
 		/// </summary>
-		void ContactsExportForm_Load(object sender, EventArgs e)
+		void ContactsImExportForm_Load(object sender, EventArgs e)
 		{
 			// First load always uses the address-book filter, even if the saved option says "all";
 			// the saved choice only applies from the next drop-down.

@@ -18,7 +18,7 @@ namespace PrivaLin.OutlookFritzBox
 		/// <summary>
 		/// Every argument goes straight into control text with no checks.
 		/// </summary>
-		public CustomDialog(String title, String message, String yesButtonText, String noButtonText, String canelButtonText)
+		public CustomDialog(String title, String message, String yesButtonText, String noButtonText, String cancelButtonText)
 		{
 			Text = title;
 			AutoSize = true;
@@ -95,7 +95,7 @@ namespace PrivaLin.OutlookFritzBox
 				Dock = DockStyle.Fill,
 				Margin = new Padding(0, 0, 0, 0),
 				Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top,
-				Text = canelButtonText,
+				Text = cancelButtonText,
 				DialogResult = DialogResult.Cancel
 			};
 			mainTableLayoutPanel.Controls.Add(_cancelButton, 2, 1);

@@ -149,13 +149,13 @@ namespace PrivaLin.OutlookFritzBox
                 using StreamReader reader = new StreamReader(csvPath);
 
                 // The first record is the header row and is always dropped, even when it is short.
-                bool firstline = true;
+                bool firstLine = true;
                 while ((columns = ReadNextColumnLine(reader, ref lineNo)) != null)
                 {
                     // Überlese erste Zeile, da die Columns-Namen erhält
-                    if (firstline)
+                    if (firstLine)
                     {
-                        firstline = false;
+                        firstLine = false;
                         continue;
                     }
 
@@ -342,9 +342,9 @@ namespace PrivaLin.OutlookFritzBox
                 xw.WriteStartElement("phonebook");
 
                 int contactNo = 0;
-                foreach (var fes in contacts)
+                foreach (var entry in contacts)
                 {
-                    FritzBoxContact contact = fes.Value;
+                    FritzBoxContact contact = entry.Value;
 
                     contactNo++;
 
@@ -524,21 +524,21 @@ namespace PrivaLin.OutlookFritzBox
             // the comma, or for a second quote that doubles it.
             int quoteStatus = 0;  // Status für den bisher erkannten Zustand in der Zeile
             int startPos = 0;     // Mögliche Startposition des Textes in der Zeile
-            int startPos2 = 0;    // Position, ab der die zusammengesetzte Zeile weiter gesichtet wird
+            int scanStartPos = 0; // Position, ab der die zusammengesetzte Zeile weiter gesichtet wird
 
             while (true)
             {
-                string texts = reader.ReadLine();
-                if (texts == null) { return null; }
+                string nextLine = reader.ReadLine();
+                if (nextLine == null) { return null; }
                 lineNo++;
 
-                if (texts.Length <= 0) { continue; }
+                if (nextLine.Length <= 0) { continue; }
 
                 // Line breaks inside a quoted field are dropped when the lines are joined, not
                 // kept as spaces.
-                line += texts;
+                line += nextLine;
 
-                for (int pos = startPos2; pos < line.Length; pos++)
+                for (int pos = scanStartPos; pos < line.Length; pos++)
                 {
                     if (line[pos] == '"')
                     {
@@ -590,7 +590,7 @@ namespace PrivaLin.OutlookFritzBox
                 {
                     break;
                 }
-                startPos2 = line.Length;
+                scanStartPos = line.Length;
             }
             return columns.ToArray();
         }

@@ -59,8 +59,8 @@ namespace PrivaLin.OutlookFritzBox
             if (string.IsNullOrWhiteSpace(rawNumber)) { return string.Empty; }
 
             // Leading zeros are stripped, so "0049" becomes "49" and "030" becomes "30".
-            countryCode = countryCode.TrimStart(new char[] { '0' });
-            areaCode = areaCode.TrimStart(new char[] { '0' });
+            countryCode = countryCode.TrimStart('0');
+            areaCode = areaCode.TrimStart('0');
 
             // Entferne alle Leer-, Bindestrich-, Plus-, Klammerzeichen, um die Rohstruktur zu erhalten
             string phoneNumber = rawNumber.Trim()
@@ -607,7 +607,7 @@ namespace PrivaLin.OutlookFritzBox
                 {
                     firstName += parts[i] + " ";
                 }
-                return firstName.TrimEnd(new char[] { ' ' });
+                return firstName.TrimEnd(' ');
             }
             return null;
         }

@@ -86,7 +86,7 @@ namespace PrivaLin.OutlookFritzBox
 			{
 				Font = labelFont,
 				AutoSize = true,
-				Margin = new Padding(0, 005, 0, 0),
+				Margin = new Padding(0, 5, 0, 0),
 				TextAlign = ContentAlignment.BottomLeft,
 				Anchor = AnchorStyles.Top | AnchorStyles.Left,
 				Text = SharedStrings.Get("ContactFolderLabel")
@@ -108,7 +108,7 @@ namespace PrivaLin.OutlookFritzBox
 			{
 				Font = labelFont,
 				AutoSize = true,
-				Margin = new Padding(0, 005, 0, 0),
+				Margin = new Padding(0, 5, 0, 0),
 				TextAlign = ContentAlignment.BottomLeft,
 				Text = SharedStrings.Get("XmlPathLabel")
 			};
@@ -290,21 +290,21 @@ namespace PrivaLin.OutlookFritzBox
 			var chosenEntryID = (_folderComboBox.SelectedItem as OutlookFolderItem)?.Folder.EntryID;
 			_folderComboBox.Items.Clear();
 			var ns = ThisAddIn.App.GetNamespace("MAPI");
-			var contacts = ThisAddIn.App.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts);
+			var defaultFolder = ThisAddIn.App.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts);
 
 			int index = -1;
 			int selectedIndex = -1;
 			foreach (Store store in ns.Stores)
 			{
-				var mailboxfolder = store.GetRootFolder() as Folder;
-				foreach (Folder folder in mailboxfolder.Folders)
+				var rootFolder = store.GetRootFolder() as Folder;
+				foreach (Folder folder in rootFolder.Folders)
 				{
 					if (folder.DefaultItemType == OlItemType.olContactItem && (allFolders || folder.ShowAsOutlookAB))
 					{
 						// index follows Items positions exactly because it is increased once per
 						// added item, right before the Add.
 						index++;
-						if (folder.EntryID == chosenEntryID || (folder.EntryID == contacts.EntryID && selectedIndex < 0))
+						if (folder.EntryID == chosenEntryID || (folder.EntryID == defaultFolder.EntryID && selectedIndex < 0))
 						{
 							selectedIndex = index;
 						}

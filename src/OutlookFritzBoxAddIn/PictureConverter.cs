@@ -18,9 +18,9 @@ namespace OutlookFritzBoxAddIn
         /// </summary>
         public static stdole.IPictureDisp ConvertBitmapToPictureDisp(Bitmap bitmap)
         {
-            var pictureConverter = PICTDESC.CreateBitmapPICTDESC(bitmap.GetHbitmap());
+            var pictDesc = PICTDESC.CreateBitmapPICTDESC(bitmap.GetHbitmap());
             // fOwn = true hands the HBITMAP to the picture object, which frees it when released.
-            OleCreatePictureIndirect(ref pictureConverter, ref IID_IPictureDisp, true, out var pictureDisp);
+            OleCreatePictureIndirect(ref pictDesc, ref IID_IPictureDisp, true, out var pictureDisp);
             return pictureDisp;
         }
 

@@ -29,9 +29,7 @@ namespace PrivaLin.OutlookFritzBox
             var version = assembly.GetName().Version;
             Name = assembly.GetName().Name;
 
-            Copyright = (
-                assembly.GetCustomAttribute(typeof(AssemblyCopyrightAttribute)) as AssemblyCopyrightAttribute)
-                .Copyright;
+            Copyright = assembly.GetCustomAttribute<AssemblyCopyrightAttribute>().Copyright;
 
             DateTime buildDateTime = new DateTime(2000, 1, 1);
             buildDateTime = buildDateTime.AddDays(Convert.ToDouble(version.Build));

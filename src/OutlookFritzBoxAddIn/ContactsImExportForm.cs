@@ -224,7 +224,7 @@ namespace OutlookFritzBoxAddIn
                 var frm = ProcessForm.CreateSingleton(Text, this);
                 var xmlPath = _xmlFileTextBox.Text;
                 // Example: title checked plus "No" in the prompt gives RecognizeTitle | Merge = 3.
-                var opt = Options.None | (_recognizeTitleCheckBox.Checked ? Options.RecognizeTitle : Options.None);
+                var opt = _recognizeTitleCheckBox.Checked ? Options.RecognizeTitle : Options.None;
                 // The prompt only matters for export; import reads the file and never writes it.
                 if (File.Exists(xmlPath) && _export)
                 {
